@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BehaviourResource : MonoBehaviour
+{
+    public int m_ResourceCount = 1;
+}
