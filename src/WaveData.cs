@@ -1,6 +1,31 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum PositionMode
+{
+}
+
+[System.Serializable]
+public class Coord
+{
+    public int m_X;
+    public int m_Y;
+}
+
+[System.Serializable]
+public class WaveBrick
+{
+    public GameObject m_Brick;
+    public int m_Probability;
+}
+
+[System.Serializable]
+public class WaveSlot
+{
+    public Coord m_Position;
+    public List<WaveBrick> m_Bricks;
+}
+
 [System.Serializable]
 public class RepositionLogic
 {
