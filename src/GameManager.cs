@@ -74,6 +74,7 @@ public class GameManager : SingletonMB<GameManager> {
                 m_IsBursting = false;
                 break;
             case GamePhase.GAME:
+                m_SaveManager.SetGameOver(0);
                 m_Resources = m_SaveManager.GetResources();
                 m_Score = m_SaveManager.GetScore();
                 break;

@@ -42,7 +42,7 @@ public class ParallaxManager : SingletonMB<ParallaxManager>
         int lOldID = _Level -1 ;
         if (lOldID < 0) lOldID = m_StatsManager.m_LevelCount-1;
 
-        StartCoroutine(ChangeParallax(lOldID,_Level));
+        m_ParallaxCoroutine = StartCoroutine(ChangeParallax(lOldID,_Level));
 
     }
 

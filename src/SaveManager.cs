@@ -16,7 +16,7 @@ public class SaveManager : SingletonMB<SaveManager>
     }
 
     /// <summary>
-    /// HiScore and GameOver are not removed here, so they survive a restart.
+    /// HiScore and GameOver are not removed here; GameOver is set back to 0 when a game starts.
     /// </summary>
     public void ClearGame()
     {

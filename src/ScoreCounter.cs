@@ -45,7 +45,7 @@ public class ScoreCounter : SingletonMB<ScoreCounter>
 
     public void GivePoints(int _p)
     {
-      StartCoroutine(GetPoints(_p));
+      StartCoroutine(GetPoints(_p * m_ScoreMultiplier));
     }
 
     /// <summary>
