@@ -116,6 +116,7 @@ public class GameManager : SingletonMB<GameManager> {
         if (m_Resources >= m_StatsManager.m_ResourceToLevelUp)
         {
             m_Resources -= m_StatsManager.m_ResourceToLevelUp;
+            m_SaveManager.SetResources(m_Resources);
             m_PlayerMain.SetSeedTresh(m_Resources);
             LevelUp();
             return true;

@@ -68,6 +68,10 @@ public class Player_Main : Player<Player_Main>, IControl
 
         // Velocity eases toward input times m_MainSpeed over about m_MovementSmoothTime seconds.
         m_RigidBody.velocity                    = Vector3.SmoothDamp(m_RigidBody.velocity, m_InputBuffer * (m_StatsManager.m_MainSpeed), ref m_MovementVelocity, m_MovementSmoothTime);
+        // The charge handed on by the twin at the end of its attack pulls this character, decaying each frame.
+        m_MovementOffset                        = Vector3.zero;
+        ApplyCharge();
+        m_Transform.position                    += m_MovementOffset * Time.deltaTime;
         LookAtDest();
         
         // Runs after the velocity update and clamps the transform to the camera bounds every

@@ -72,6 +72,8 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
     protected override void Awake()
     {
         base.Awake();
+        // The saved life count is the main character's; the twin's HP must not overwrite it on a new loop.
+        m_GameManager.onLevelUp -= OnLevelUp;
         m_AimSprite.enabled = false;
         m_CenterLine.positionCount = 2;
         m_CenterLine.enabled = false;
