@@ -311,21 +311,7 @@ namespace UnityEngine
 
         static object Remap(object _Value, Dictionary<Object, Object> _Clones)
         {
-            if (_Value is Object item)
-                return _Clones.TryGetValue(item, out Object clone) ? clone : item;
-            if (_Value is IList list && !(_Value is string))
-            {
-                IList copy = _Value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(_Value.GetType());
-                for (int i = 0; i < list.Count; i++)
-                {
-                    if (copy.Count > i)
-                        copy[i] = Remap(list[i], _Clones);
-                    else
-                        copy.Add(Remap(list[i], _Clones));
-                }
-                return copy;
-            }
-            return _Value;
+            return _Value is Object item && _Clones.TryGetValue(item, out Object clone) ? clone : _Value;
         }
     }
 
