@@ -41,8 +41,15 @@ namespace UnityEngine
             SendAll("FixedUpdate");
             Physics2D.Step();
             SendAll("Update");
-            if (_Events != null)
-                _Events();
+            try
+            {
+                if (_Events != null)
+                    _Events();
+            }
+            catch (Exception exception)
+            {
+                LogException(exception, "event");
+            }
             RunCoroutines();
             RunDestroys();
             s_InFrame = false;
@@ -97,9 +104,9 @@ namespace UnityEngine
             return found;
         }
 
-        static bool Running(MonoBehaviour _Behaviour, bool _Started = true)
+        static bool Running(MonoBehaviour _Behaviour, bool _MustHaveStarted = true)
         {
-            return !_Behaviour.m_Destroyed && _Behaviour.m_Awoken && (_Behaviour.m_Started || !_Started)
+            return !_Behaviour.m_Destroyed && _Behaviour.m_Awoken && (_Behaviour.m_Started || !_MustHaveStarted)
                 && _Behaviour.gameObject.activeInHierarchy;
         }
 
