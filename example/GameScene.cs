@@ -136,12 +136,15 @@ public static class GameScene
         GameObject seedBrick = Body("SeedBrick", "Resource", 0.3f);
         seedBrick.AddComponent<BehaviourResource>();
         Resources.MakePrefab(seedBrick);
+        GameObject weaponBlock = Body("WeaponBlock", "Obstacle");
+        weaponBlock.AddComponent<BehaviourBlock>().m_ToBlock = MapObjectType.OBSTACLE_WEAPON;
+        Resources.MakePrefab(weaponBlock);
 
         Wave(0, 0, 0, -1, Slot(0, 4, (seedBrick, 1)), Slot(0, 5, (seedBrick, 1)), Slot(0, 6, (seedBrick, 1)));
         Wave(1, 0, 0, -1, Slot(0, 5, (seedBrick, 1)), Slot(2, 1, (hazard, 1)), Slot(2, 9, (hazard, 1)));
-        Wave(-1, 1, 3, -1, Slot(0, 2, (hazard, 2), (null, 1)), Slot(0, 5, (seedBrick, 1), (wall, 1)),
+        Wave(-1, 0, 3, -1, Slot(0, 2, (hazard, 2), (null, 1)), Slot(0, 5, (seedBrick, 1), (wall, 1), (weaponBlock, 1)),
              Slot(0, 8, (hazard, 1), (null, 1)), Slot(3, 5, (seedBrick, 3), (null, 1)));
-        Wave(-1, 0, 3, 1, Slot(0, 3, (hazard, 1)), Slot(0, 7, (hazard, 1)), Slot(2, 5, (seedBrick, 2), (null, 1)));
+        Wave(-1, 1, 3, 1, Slot(0, 3, (hazard, 1)), Slot(0, 7, (hazard, 1)), Slot(2, 5, (seedBrick, 2), (null, 1)));
     }
 
     static Player_Sprite PlayerSprite(GameObject _Player)

@@ -76,6 +76,7 @@ public class GameManager : SingletonMB<GameManager> {
             case GamePhase.GAME:
                 m_SaveManager.SetGameOver(0);
                 m_Resources = m_SaveManager.GetResources();
+                m_ProgressionView.SetResourceCount(m_Resources);
                 m_Score = m_SaveManager.GetScore();
                 break;
             case GamePhase.PAUSE:

@@ -227,9 +227,11 @@ public class JobTests
     {
         Play.Start();
         Wave first = Object.FindObjectOfType<Wave>();
-        Assert.Equal(new[] { "SeedBrick@1,-4", "SeedBrick@1,-5", "SeedBrick@1,-6" }, Play.Bricks(first));
+        Assert.Equal(new[] { "Hazard@1,-2", "SeedBrick@1,-5", "Hazard@1,-8" }, Play.Bricks(first));
         Assert.True(Play.Until(() => Object.FindObjectsOfType<Wave>().Length == 2));
-        Assert.Equal(new[] { "SeedBrick@1,-5", "Hazard@3,-1", "Hazard@3,-9" }, Play.Bricks(Object.FindObjectsOfType<Wave>()[1]));
+        Assert.Equal(new[] { "SeedBrick@1,-4", "SeedBrick@1,-5", "SeedBrick@1,-6" }, Play.Bricks(Object.FindObjectsOfType<Wave>()[1]));
+        Assert.True(Play.Until(() => Object.FindObjectsOfType<Wave>().Length == 3));
+        Assert.Equal(new[] { "SeedBrick@1,-5", "Hazard@3,-1", "Hazard@3,-9" }, Play.Bricks(Object.FindObjectsOfType<Wave>()[2]));
         Assert.True(first.transform.position.x < MainCamera.Instance.maxX - 10f);
         first.transform.position = new Vector3(MainCamera.Instance.minX - 249.95f, 0f, 0f);
         Play.Frames(1);
@@ -292,8 +294,11 @@ public class JobTests
         Assert.Equal("50", Play.Text("Score"));
         Assert.Equal("50", Play.Text("HiScore"));
         Assert.Equal("4", Play.Text("Life"));
+        Assert.Equal("1", Play.Text("Seeds"));
 
-        Play.Start("TutoStep=1");
+        Play.Start("TutoDone=1");
+        Assert.NotNull(Object.FindObjectOfType<Wave>());
+        Play.Start("TutoStep=2");
         Assert.Contains("Hazard@3,-1", Play.Bricks(Object.FindObjectOfType<Wave>()));
     }
 

@@ -77,13 +77,12 @@ public class RuleTests
                 if (!seen.Add(wave))
                     continue;
                 List<string> bricks = Play.Bricks(wave);
-                Assert.Equal("Hazard@1,-3", bricks[0]);
-                Assert.Equal("Hazard@1,-7", bricks[1]);
-                seeds += bricks.Count - 2;
+                Assert.All(bricks, brick => Assert.Contains(brick.Split('@')[1], new[] { "1,-2", "1,-5", "1,-8", "4,-5" }));
+                seeds += bricks.Contains("SeedBrick@4,-5") ? 1 : 0;
             }
         }
         Assert.InRange(seen.Count, 30, 45);
-        Assert.InRange(seeds, seen.Count / 2 + 1, seen.Count - 1);
+        Assert.InRange(seeds, seen.Count * 2 / 3, seen.Count - 1);
     }
 
     [Fact]
@@ -109,8 +108,7 @@ public class RuleTests
         Play.Start();
         Play.Frames(60, KeyCode.D);
         Transform weapon = Player_Weapon.Instance.transform;
-        GameObject rock = Play.Spawn("Rock", weapon.position + new Vector3(-1.5f, 0f, 0f));
-        rock.GetComponent<BehaviourBlock>().m_ToBlock = MapObjectType.OBSTACLE_WEAPON;
+        Play.Spawn("WeaponBlock", weapon.position + new Vector3(-1.5f, 0f, 0f));
         float mainX = Play.MainPosition().x;
         Play.Frames(3);
         Assert.Equal(Player_Weapon.AttackPhase.RECOVERING, Player_Weapon.Instance.m_AttackPhase);
