@@ -15,22 +15,12 @@ namespace GamepadInput
 
         public static bool GetButtonDown(Button _Button, Index _Index)
         {
-            foreach (int pad in Pads(_Index))
-            {
-                if (Input.GetKeyDown(Key(_Button, pad)))
-                    return true;
-            }
-            return false;
+            return Array.Exists(Pads(_Index), pad => Input.GetKeyDown(Key(_Button, pad)));
         }
 
         public static bool GetButtonUp(Button _Button, Index _Index)
         {
-            foreach (int pad in Pads(_Index))
-            {
-                if (Input.GetKeyUp(Key(_Button, pad)))
-                    return true;
-            }
-            return false;
+            return Array.Exists(Pads(_Index), pad => Input.GetKeyUp(Key(_Button, pad)));
         }
 
         public static Vector2 GetAxis(Axis _Axis, Index _Index, bool _Raw = false)
