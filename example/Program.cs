@@ -93,7 +93,7 @@ public static class Program
         return position.x.ToString("0.00", CultureInfo.InvariantCulture) + "," + position.y.ToString("0.00", CultureInfo.InvariantCulture);
     }
 
-    static string Text(string _Name)
+    public static string Text(string _Name)
     {
         GameObject text = GameObject.Find(_Name);
         return text == null ? "-" : text.GetComponent<Text>().text;

@@ -25,10 +25,10 @@ public class JobTests
         Play.Start("HiScore=70 Loop=2");
         Assert.Equal(GamePhase.GAME, GameManager.Instance.currentPhase);
         Assert.NotNull(GameObject.Find("Wave"));
-        Assert.Equal("0", Play.Text("Score"));
-        Assert.Equal("70", Play.Text("HiScore"));
-        Assert.Equal("5", Play.Text("Life"));
-        Assert.Equal("2", Play.Text("LoopCount"));
+        Assert.Equal("0", Program.Text("Score"));
+        Assert.Equal("70", Program.Text("HiScore"));
+        Assert.Equal("5", Program.Text("Life"));
+        Assert.Equal("2", Program.Text("LoopCount"));
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class JobTests
         GameObject effect = GameObject.Find("DeathEffect");
         Assert.True(effect.GetComponent<ParticleSystem>().isPlaying);
         Play.Frames(30);
-        Assert.Equal("10", Play.Text("Score"));
+        Assert.Equal("10", Program.Text("Score"));
         Play.Frames(5 * 60);
         Assert.True(effect == null);
     }
@@ -89,7 +89,7 @@ public class JobTests
         GameObject seed = Play.Spawn("Seed", Play.MainPosition());
         Play.Frames(1);
         Assert.True(seed == null);
-        Assert.Equal("5", Play.Text("Seeds"));
+        Assert.Equal("5", Program.Text("Seeds"));
         Assert.True(Player_Main.Instance.m_SeedReady.isPlaying);
         Assert.Equal(1, PlayerPrefs.GetInt("TutoStep"));
     }
@@ -101,7 +101,7 @@ public class JobTests
         Play.Frames(1, KeyCode.Tab);
         Play.Frames(60);
         Assert.Equal(1, SaveManager.Instance.GetLevel());
-        Assert.Equal("5", Play.Text("Seeds"));
+        Assert.Equal("5", Program.Text("Seeds"));
         Assert.Equal(5, PlayerPrefs.GetInt("Resource"));
         Assert.False(GameManager.Instance.isBursting);
         List<SpriteRenderer> sprites = Player_Main.Instance.m_PlayerSprite.m_Renderers;
@@ -128,7 +128,7 @@ public class JobTests
         Transform wave = Object.FindObjectOfType<Wave>().transform;
         float x = wave.position.x;
         Play.Frames(2);
-        Assert.Equal("5", Play.Text("Life"));
+        Assert.Equal("5", Program.Text("Life"));
         Assert.True(enemy == null);
         Assert.Equal(-2f * StatsManager.Instance.m_WaveSpeed * StatsManager.Instance.m_BurstWaveSpeedMult / 60f, wave.position.x - x, 3);
         Play.Frames(3 * 60);
@@ -166,14 +166,14 @@ public class JobTests
         Assert.False(FailedView.Instance.gameObject.activeSelf);
         PlayerLoop.RunFrame(() => FailedView.Instance.ReloadScene());
         Play.Frames(1);
-        Assert.Equal("1", Play.Text("LoopCount"));
+        Assert.Equal("1", Program.Text("LoopCount"));
         Assert.Equal(0, SaveManager.Instance.GetLevel());
 
         Fail();
         PlayerPrefs.SetInt("Loop", 1);
         PlayerLoop.RunFrame(() => FailedView.Instance.OnRestartButton());
         Play.Frames(1);
-        Assert.Equal("0", Play.Text("LoopCount"));
+        Assert.Equal("0", Program.Text("LoopCount"));
         Play.Frames(40, KeyCode.D);
         Assert.True(Player_Weapon.Instance.m_CenterLine.enabled && Player_Weapon.Instance.m_CenterLine.gameObject.activeSelf);
 
@@ -183,7 +183,7 @@ public class JobTests
         PlayerLoop.RunFrame(() => FailedView.Instance.ReloadScene());
         Play.Frames(1);
         Assert.Equal(GamePhase.GAME, GameManager.Instance.currentPhase);
-        Assert.Equal("3", Play.Text("LoopCount"));
+        Assert.Equal("3", Program.Text("LoopCount"));
     }
 
     [Fact]
@@ -290,11 +290,11 @@ public class JobTests
         Play.Frames(55);
         Play.Start(null);
         Assert.Equal(2, SaveManager.Instance.GetLevel());
-        Assert.Equal("1", Play.Text("LoopCount"));
-        Assert.Equal("50", Play.Text("Score"));
-        Assert.Equal("50", Play.Text("HiScore"));
-        Assert.Equal("4", Play.Text("Life"));
-        Assert.Equal("1", Play.Text("Seeds"));
+        Assert.Equal("1", Program.Text("LoopCount"));
+        Assert.Equal("50", Program.Text("Score"));
+        Assert.Equal("50", Program.Text("HiScore"));
+        Assert.Equal("4", Program.Text("Life"));
+        Assert.Equal("1", Program.Text("Seeds"));
 
         Play.Start("TutoDone=1");
         Assert.NotNull(Object.FindObjectOfType<Wave>());
@@ -357,10 +357,10 @@ public class JobTests
         Play.Start("Score=20 HiScore=40");
         Play.Spawn("Seed", Play.MainPosition());
         Play.Frames(10);
-        Assert.InRange(int.Parse(Play.Text("Score")), 21, 69);
+        Assert.InRange(int.Parse(Program.Text("Score")), 21, 69);
         Play.Frames(60);
-        Assert.Equal("70", Play.Text("Score"));
+        Assert.Equal("70", Program.Text("Score"));
         Assert.Equal(70, PlayerPrefs.GetInt("Score"));
-        Assert.Equal("70", Play.Text("HiScore"));
+        Assert.Equal("70", Program.Text("HiScore"));
     }
 }

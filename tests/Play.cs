@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -67,11 +66,6 @@ static class Play
             Console.SetOut(console);
         }
         return output.ToString();
-    }
-
-    public static string Text(string _Name)
-    {
-        return GameObject.Find(_Name).GetComponent<Text>().text;
     }
 
     // A clone of one of the scene's prefab assets (seed, enemies, rock, wave bricks), placed at _Position.

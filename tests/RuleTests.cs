@@ -92,14 +92,14 @@ public class RuleTests
         Play.Spawn("Hazard", Play.MainPosition(0.6f));
         Play.Frames(1);
         Player_Main main = Player_Main.Instance;
-        Assert.Equal("4", Play.Text("Life"));
+        Assert.Equal("4", Program.Text("Life"));
         Assert.True(main.m_HitParticles.isPlaying);
         Play.Frames(10);
         Assert.True(main.m_PlayerSprite.m_Renderers[1].color.a < 1f);
         Play.Frames(45);
-        Assert.Equal("4", Play.Text("Life"));
+        Assert.Equal("4", Program.Text("Life"));
         Play.Frames(10);
-        Assert.Equal("3", Play.Text("Life"));
+        Assert.Equal("3", Program.Text("Life"));
     }
 
     [Fact]
