@@ -417,7 +417,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
         Gizmos.color = Color.black;
         if (m_Twin != null)
         {
-            Gizmos.DrawLine(transform.position, (m_Twin.transform.position - transform.position).normalized * 100);
+            Gizmos.DrawLine(transform.position, transform.position + (m_Twin.transform.position - transform.position).normalized * 100);
         }
     }
 

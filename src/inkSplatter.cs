@@ -18,7 +18,7 @@ public class inkSplatter : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        playerTransform = GetComponentInParent<Transform>();
+        playerTransform = transform.parent;
         m_particleSystem = GetComponent<ParticleSystem>();
         m_OriginAlpha = m_particleSystem.main.startColor.color.a;
     }

@@ -40,6 +40,9 @@ public class JobTests
         Assert.InRange(Main.eulerAngles.z, 175f, 185f);
         Play.Frames(90, KeyCode.UpArrow);
         Assert.Equal(MainCamera.Instance.maxY, Main.position.y, 3);
+        inkSplatter ink = Player_Main.Instance.m_PlayerSprite.m_InkSplatter;
+        float inkRotation = -Mathf.Deg2Rad * (ink.tailEnd.rotation.eulerAngles.z + Main.eulerAngles.z);
+        Assert.Equal(inkRotation, ink.GetComponent<ParticleSystem>().main.startRotation.constant, 2);
     }
 
     [Fact]
