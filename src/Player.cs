@@ -21,7 +21,7 @@ public class Player<T> : SingletonMB<T> where T : MonoBehaviour, IControl
     public float                        m_GravityRadius               = 3.0f;                // Gravity radius where gravity is applied to player
 
     protected Transform                 m_Transform;                                             // Transform of the player
-    protected StatsManager              o;
+    protected StatsManager              m_Stats;
     protected GameManager               m_GameManager;                                           // Reference to the game manager
     protected AudioManager              m_AudioManager;                                          // Reference to the audio manager
     MainCamera                          m_MainCamera;                                            // Reference to the main camera
@@ -76,7 +76,7 @@ public class Player<T> : SingletonMB<T> where T : MonoBehaviour, IControl
         m_DoDamageMask                 = LayerMask.GetMask("DoDamage");
         m_Transform                    = transform;
         m_MainCamera                   = SingletonMB<MainCamera>.Instance;
-        o                              = SingletonMB<StatsManager>.Instance;
+        m_Stats                        = SingletonMB<StatsManager>.Instance;
         m_GameManager                  = SingletonMB<GameManager>.Instance;
         m_AudioManager                 = SingletonMB<AudioManager>.Instance;
         m_SaveManager                  = SingletonMB<SaveManager>.Instance;

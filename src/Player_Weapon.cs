@@ -128,7 +128,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
 
         m_PosBuffer += m_MovementOffset * Time.deltaTime;
 
-        m_Transform.position = Vector3.Lerp(m_Transform.position, m_PosBuffer, o.m_PlayerInputLatency);
+        m_Transform.position = Vector3.Lerp(m_Transform.position, m_PosBuffer, m_Stats.m_PlayerInputLatency);
     }
 
     private void OnCollisionEnter2D(Collision2D other)
@@ -172,7 +172,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
     {
         Vector2 l_CenterDistance = GetCenterDistance();
 
-        m_MovementOffset += m_InputBuffer * o.m_WeaponSpeed;
+        m_MovementOffset += m_InputBuffer * m_Stats.m_WeaponSpeed;
 
         Vector3 l_Diff = m_TwinTr.position - m_PosBuffer;
         m_ChargeDirection = l_Diff.normalized;
@@ -181,7 +181,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
         {
             float l_DampDist = Mathf.Clamp(m_TwinDistance, l_CenterDistance.x, l_CenterDistance.y) - l_CenterDistance.x;
             float l_AreaDist = l_CenterDistance.y - l_CenterDistance.x;
-            m_ElasticityPercent = o.m_ElasticityCurve.Evaluate(l_DampDist / l_AreaDist);
+            m_ElasticityPercent = m_Stats.m_ElasticityCurve.Evaluate(l_DampDist / l_AreaDist);
             m_CenterLine.enabled = true;
             m_ColorBuffer.a = m_ElasticityPercent;
             m_CenterLine.startColor = m_ColorBuffer;
@@ -200,7 +200,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
             }
             else
             {
-                m_ChargeForce = Mathf.Lerp(0, o.m_ElasticityForce, o.m_ElasticityCurve.Evaluate(m_ElasticityPercent));
+                m_ChargeForce = Mathf.Lerp(0, m_Stats.m_ElasticityForce, m_Stats.m_ElasticityCurve.Evaluate(m_ElasticityPercent));
             }
         }
         else
@@ -221,10 +221,10 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
 
     private Vector2 GetCenterDistance()
     {
-        Vector2 l_Result = new Vector2(o.m_MinCenterDistance, o.m_MaxCenterDistance);
+        Vector2 l_Result = new Vector2(m_Stats.m_MinCenterDistance, m_Stats.m_MaxCenterDistance);
 		if (m_IsBursting)
 		{
-            l_Result *= o.m_BurstPlayerDistanceMult;
+            l_Result *= m_Stats.m_BurstPlayerDistanceMult;
 		}
         return l_Result;
     }
@@ -252,14 +252,14 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
 
                 m_AttackOrg = m_Transform.position;
                 Vector2 l_CenterDistance = GetCenterDistance();
-                m_AttackDest = m_AttackOrg + m_ChargeDirection * l_CenterDistance.y * o.m_AttackRangeFactor;
-                m_AttackDuration = o.m_AttackDurationFactor * (m_AttackDest - m_AttackOrg).magnitude;
+                m_AttackDest = m_AttackOrg + m_ChargeDirection * l_CenterDistance.y * m_Stats.m_AttackRangeFactor;
+                m_AttackDuration = m_Stats.m_AttackDurationFactor * (m_AttackDest - m_AttackOrg).magnitude;
 
                 m_AudioManager.PlayShot();
                 break;
             case AttackPhase.RECOVERING:
                 m_AttackTime = Time.time;
-                m_ChargeForce = Mathf.Lerp(0, o.m_ElasticityImpulseForce, o.m_ElasticityInpulseCurve.Evaluate(m_AttackPowerPercent)) * 0.5f;
+                m_ChargeForce = Mathf.Lerp(0, m_Stats.m_ElasticityImpulseForce, m_Stats.m_ElasticityInpulseCurve.Evaluate(m_AttackPowerPercent)) * 0.5f;
                 m_Twin.SetCharge(m_ChargeDirection, m_ChargeForce * 0.2f);
                 break;
         }
@@ -271,14 +271,14 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
         switch(m_AttackPhase)
         {
             case AttackPhase.WAITING:
-                if (m_ElasticityPercent < o.m_RatioToAttack)
+                if (m_ElasticityPercent < m_Stats.m_RatioToAttack)
                 {
                     m_AttackTime = Time.time;
                     m_OldInputBuffer = m_InputBuffer;
                 }
                 else
                 {
-                    if (Time.time - m_AttackTime < o.m_AttackTriggerTime)
+                    if (Time.time - m_AttackTime < m_Stats.m_AttackTriggerTime)
                     {
                         m_InputXTestValue += Mathf.Abs(m_InputBuffer.x - m_OldInputBuffer.x);
                         m_InputYTestValue += Mathf.Abs(m_InputBuffer.y - m_OldInputBuffer.y);
@@ -288,7 +288,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
                     {
                         float l_InputXMean = m_InputXTestValue / m_InputTestCount;
                         float l_InputYMean = m_InputYTestValue / m_InputTestCount;
-                        if (l_InputXMean < o.m_InputTolerance && l_InputYMean < o.m_InputTolerance)
+                        if (l_InputXMean < m_Stats.m_InputTolerance && l_InputYMean < m_Stats.m_InputTolerance)
                         {
                             ChangeAttackPhase(AttackPhase.READY);
                             m_AttackPowerPercent = m_ElasticityPercent;
@@ -321,9 +321,9 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
             case AttackPhase.ATTACKING:
                 float l_Percent = (Time.time - m_AttackTime) / m_AttackDuration;
                 Vector3 l_PreOrg = m_PosBuffer;
-                m_PosBuffer = Vector3.Lerp(m_AttackOrg, m_AttackDest, o.m_AttackAcceleration.Evaluate(l_Percent));
+                m_PosBuffer = Vector3.Lerp(m_AttackOrg, m_AttackDest, m_Stats.m_AttackAcceleration.Evaluate(l_Percent));
                 Vector3 l_Diff = m_PosBuffer - l_PreOrg;
-                int l_HitCount = Physics2D.CircleCastNonAlloc(l_PreOrg, o.m_Radius, l_Diff.normalized, m_CastHitBuffer, l_Diff.magnitude);
+                int l_HitCount = Physics2D.CircleCastNonAlloc(l_PreOrg, m_Stats.m_Radius, l_Diff.normalized, m_CastHitBuffer, l_Diff.magnitude);
                 for (int i = 0; i < l_HitCount; ++i)
                 {
                     m_Target = m_CastHitBuffer[i].transform.gameObject.GetComponent<BehaviourTakeDamage>();
@@ -333,7 +333,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
                         StartCoroutine(FreezeFrame(m_DamageFreezeDuration));
                     }
                 }
-                if (Physics2D.CircleCastNonAlloc(l_PreOrg, o.m_Radius, l_Diff.normalized, m_CastHitBuffer, l_Diff.magnitude, m_ObstacleMask) > 0)
+                if (Physics2D.CircleCastNonAlloc(l_PreOrg, m_Stats.m_Radius, l_Diff.normalized, m_CastHitBuffer, l_Diff.magnitude, m_ObstacleMask) > 0)
 				{
                     if (m_CastHitBuffer[0].transform.GetComponent<BehaviourBlock>() != null && m_CastHitBuffer[0].transform.GetComponent<BehaviourBlock>().m_ToBlock == MapObjectType.OBSTACLE_WEAPON)
                     {
@@ -346,7 +346,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
                 }
                 break;
             case AttackPhase.RECOVERING:
-                if (Time.time - m_AttackTime > o.m_AttackRecovery)
+                if (Time.time - m_AttackTime > m_Stats.m_AttackRecovery)
                 {
                     ChangeAttackPhase(AttackPhase.WAITING);
                 }
@@ -357,7 +357,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
 
     private void ComputeBurst()
     {
-        int l_HitCount = Physics2D.OverlapCircleNonAlloc(m_Transform.position, o.m_Radius, m_OverlapHitBuffer);
+        int l_HitCount = Physics2D.OverlapCircleNonAlloc(m_Transform.position, m_Stats.m_Radius, m_OverlapHitBuffer);
         for (int i = 0; i < l_HitCount; ++i)
         {
             m_Target = m_OverlapHitBuffer[i].transform.gameObject.GetComponent<BehaviourTakeDamage>();
