@@ -156,16 +156,16 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
     private void LookAtDest()
     {
         Vector3 l_Dir = m_TwinTr.position - m_Transform.position;
-        float l_DestAngle = Mathf.Atan2(l_Dir.x, -l_Dir.y) * 57.29578f;
+        float l_DestAngle = Mathf.Atan2(l_Dir.x, -l_Dir.y) * Mathf.Rad2Deg;
 
         if(m_AttackPhase == AttackPhase.WAITING && m_InputBuffer != Vector3.zero)
         {
-            l_DestAngle = Mathf.Atan2(m_InputBuffer.x, -m_InputBuffer.y) * 57.29578f;
+            l_DestAngle = Mathf.Atan2(m_InputBuffer.x, -m_InputBuffer.y) * Mathf.Rad2Deg;
         }
 
         m_Angle = Mathf.SmoothDampAngle(m_Angle, l_DestAngle, ref m_AngleVelocity, m_RotationSmoothTime);
 
-        base.transform.eulerAngles = new Vector3(base.transform.eulerAngles.x, base.transform.eulerAngles.y, m_Angle);
+        transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, m_Angle);
     }
 
     private void ApplyMovement()
@@ -307,7 +307,7 @@ public class Player_Weapon : Player<Player_Weapon>, IControl
                 break;
             case AttackPhase.READY:
                 Vector3 l_Dir = m_TwinTr.position - m_Transform.position;
-                float l_DestAngle = Mathf.Atan2(l_Dir.y, l_Dir.x) * 57.29578f;
+                float l_DestAngle = Mathf.Atan2(l_Dir.y, l_Dir.x) * Mathf.Rad2Deg;
 
                 m_AimSprite.transform.rotation = Quaternion.AngleAxis(l_DestAngle - 90, Vector3.forward);
                 m_AimSprite.transform.position = m_TwinTr.position;
