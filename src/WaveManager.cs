@@ -70,7 +70,7 @@ public class WaveManager : SingletonMB<WaveManager>
             lWaveObj.AddComponent<Wave>();
             m_LastWaveTr = lWaveObj.transform;
 
-            m_LastWaveLength = lWaveData.m_XSize * 1;
+            m_LastWaveLength = lWaveData.m_XSize;
 
             //Position de la gen 
             m_PosBuffer.Set(m_GenX, m_MainCamera.maxY, 0);
@@ -114,9 +114,9 @@ public class WaveManager : SingletonMB<WaveManager>
 
         // The slot X is shifted by one and Y is negated, so rows go downward from the wave origin
         // at the top of the camera.
-        m_PosBuffer.Set((1)*(_Position.m_X+1), (1) * (-_Position.m_Y) - 0f, 0);
+        m_PosBuffer.Set(_Position.m_X + 1, -_Position.m_Y, 0);
 
-        GameObject lBrickObj = (GameObject) GameObject.Instantiate(_WaveBrick.m_Brick, _Parent);
+        GameObject lBrickObj = GameObject.Instantiate(_WaveBrick.m_Brick, _Parent);
         lBrickObj.transform.localPosition = m_PosBuffer;
     }
 
@@ -160,7 +160,6 @@ public class WaveManager : SingletonMB<WaveManager>
     public void RefreshLoopWaves()
     {
         int lLoop       = m_SaveManager.GetLoop();
-        int lLevel      = m_SaveManager.GetLevel();
         bool lTutoDone  = m_SaveManager.IsTutoDone();
 
         m_LoopWaves.Clear();
