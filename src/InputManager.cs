@@ -136,10 +136,10 @@ public class InputManager : MonoBehaviour {
             Destroy(l_Controller);
         }
 
-        Controller l_Weaponontroller = m_PlayerWeaponGo.GetComponent<Controller>();
-        if (l_Weaponontroller != null)
+        Controller l_WeaponOldController = m_PlayerWeaponGo.GetComponent<Controller>();
+        if (l_WeaponOldController != null)
         {
-            Destroy(l_Weaponontroller);
+            Destroy(l_WeaponOldController);
         }
 
         switch (_InputMode)

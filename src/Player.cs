@@ -217,10 +217,10 @@ public class Player<T> : SingletonMB<T> where T : MonoBehaviour, IControl
         m_InputBuffer.Set(_Dir.x, _Dir.y, 0.0f);
         // Squared length 0.1 means a stick magnitude of about 0.316. Start/end callbacks fire only
         // on transitions.
-        bool _IsMoving = _Dir.sqrMagnitude > 0.1f;
-        if (m_IsInputMoving != _IsMoving)
+        bool isMoving = _Dir.sqrMagnitude > 0.1f;
+        if (m_IsInputMoving != isMoving)
         {
-            if (_IsMoving)
+            if (isMoving)
             {
                 OnStartMoving();
             }
@@ -229,7 +229,7 @@ public class Player<T> : SingletonMB<T> where T : MonoBehaviour, IControl
                 OnEndMoving();
             }
         }
-        m_IsInputMoving = _IsMoving;
+        m_IsInputMoving = isMoving;
     }
 
     public virtual void OnAction(bool _OnAction)

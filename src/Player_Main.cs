@@ -94,10 +94,10 @@ public class Player_Main : Player<Player_Main>, IControl
         }
     }
 
-    public void SetSeedTresh(int _SeedT)
+    public void SetSeedTresh(int _SeedCount)
     {
         // Plays once the count reaches the level-up cost. With a cost of 10, 10 plays and 9 stops.
-        if(_SeedT >= m_StatsManager.m_ResourceToLevelUp)
+        if(_SeedCount >= m_StatsManager.m_ResourceToLevelUp)
         {
            
             m_SeedReady.Play();

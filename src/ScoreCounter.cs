@@ -38,23 +38,23 @@ public class ScoreCounter : SingletonMB<ScoreCounter>
 
 
 
-    public void ChangeMultiplier(int _m)
+    public void ChangeMultiplier(int _Increase)
     {
-      m_ScoreMultiplier += _m;
+      m_ScoreMultiplier += _Increase;
     }
 
-    public void GivePoints(int _p)
+    public void GivePoints(int _Points)
     {
-      StartCoroutine(GetPoints(_p * m_ScoreMultiplier));
+      StartCoroutine(GetPoints(_Points * m_ScoreMultiplier));
     }
 
     /// <summary>
     /// Points are added one at a time, m_CounterSpeed per second: 100 points at 100 take about a
     /// second. Each step saves, and overlapping calls run side by side.
     /// </summary>
-    IEnumerator GetPoints(int _p)
+    IEnumerator GetPoints(int _Points)
     {
-      for(int i= 0; i < _p; i++)
+      for(int i= 0; i < _Points; i++)
       {
           m_Score++;
           m_SaveManager.SetScore(m_Score);

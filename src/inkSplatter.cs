@@ -26,10 +26,10 @@ public class inkSplatter : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        ParticleSystem.MainModule splaaash = m_particleSystem.main;
+        ParticleSystem.MainModule main = m_particleSystem.main;
         // Start rotation is in radians and negated. It combines the tail's and the player's z
         // angles.
-        splaaash.startRotation = -Mathf.Deg2Rad * (tailEnd.rotation.eulerAngles.z + playerTransform.rotation.eulerAngles.z);
+        main.startRotation = -Mathf.Deg2Rad * (tailEnd.rotation.eulerAngles.z + playerTransform.rotation.eulerAngles.z);
         transform.position = tailEnd.position;
         transform.rotation = tailEnd.localRotation;
         // One particle is emitted per frame, so density follows the frame rate.
